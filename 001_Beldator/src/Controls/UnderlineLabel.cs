@@ -1,0 +1,7 @@
+using Xamarin.Forms;
+
+namespace Beldator.Controls
+{
+    public class UnderlineLabel : Label { }
+
+}

@@ -1,0 +1,8 @@
+namespace Beldator.Interfaces
+{
+    public interface IGps
+    {
+        void OpenSettings();
+        bool RequestPermissions();
+    }
+}

@@ -1,0 +1,5 @@
+namespace Beldator.Models {
+    public interface IBaseModel {
+        void SetID(string id);
+    }
+}

@@ -1,0 +1,9 @@
+namespace Beldator.Models
+{
+    public class Message
+    {
+        public  Message() { }
+        public string Title { get; set; }
+        public string Value { get; set; }
+    }
+}

@@ -1,0 +1,25 @@
+using Xamarin.Forms;
+
+namespace Beldator.Triggers
+{
+    /// <summary>
+    /// Trims the entry whenever it fires and the text exceeds MaxLenght.
+    /// </summary>
+    public class LimitarCaractersTrigger : TriggerAction<Entry>
+    {
+        public int MaxLenght { get; set; }
+
+        protected override void Invoke(Entry sender)
+        {
+            var entry = sender as Entry;
+            // Throws if Text is null.
+            if (entry.Text.Length > MaxLenght)
+            {
+                var val = entry.Text;
+                // Only the last character is removed, so text pasted well over the limit stays too
+                // long until the trigger fires again.
+                entry.Text = val.Remove(sender.Text.Length - 1);
+            }
+        }
+    }
+}

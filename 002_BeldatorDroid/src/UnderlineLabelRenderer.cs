@@ -1,0 +1,25 @@
+using Android.Content;
+using Android.Graphics;
+using Xamarin.Forms.Platform.Android;
+
+namespace Beldator.Droid
+{
+    public class UnderlineLabelRenderer : LabelRenderer
+    {
+        public UnderlineLabelRenderer(Context context) : base(context)
+        {
+        }
+
+        protected override void OnElementChanged(ElementChangedEventArgs<Xamarin.Forms.Label> e)
+        {
+            base.OnElementChanged(e);
+
+            // Control is null until a native view exists; this assignment replaces any other paint
+            // flags.
+            if (Control != null)
+            {
+                Control.PaintFlags = PaintFlags.UnderlineText;
+            }
+        }
+    }
+}
