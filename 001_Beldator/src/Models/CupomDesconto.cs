@@ -1,6 +1,5 @@
 using System;
 using System.Threading.Tasks;
-using Beldator.Extensions;
 using Beldator.Services;
 using Beldator.Utils;
 using System.Collections.ObjectModel;

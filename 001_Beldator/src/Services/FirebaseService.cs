@@ -70,7 +70,7 @@ namespace Beldator.Services
             }
         }
 
-        public static async Task Insert<T>(object data) => await firebase.Child(typeof(T).Name).PostAsync(data);
+        public static async Task Insert<T>(T data) => await firebase.Child(typeof(T).Name).PostAsync(data);
 
         public static async Task<string> FirebaseStorageImage(Stream foto)
         {

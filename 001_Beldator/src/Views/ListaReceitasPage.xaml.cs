@@ -1,5 +1,4 @@
 using Microsoft.AppCenter.Analytics;
-using Beldator.ViewModels.Pages;
 using Rg.Plugins.Popup.Services;
 using Xamarin.Forms;
 using Xamarin.Forms.Xaml;
