@@ -76,8 +76,8 @@ namespace Beldator.ViewModels
         });
 
         /// <summary>
-        /// The progress indicator is hidden only on the normal path. A disconnected return or an
-        /// exception leaves it showing.
+        /// The progress indicator is hidden on every path: the normal one, a disconnected return and
+        /// an exception.
         /// </summary>
         public ICommand Startup => new DelegateCommand(async () =>
         {
@@ -100,12 +100,14 @@ namespace Beldator.ViewModels
                         await _navigationService.NavigateAsync("/CadastroConcluidoPage");
                     else
                         await _navigationService.NavigateAsync("/CadastroPage");
-
-                _progress.Hide();
             }
             catch (Exception ex)
             {
                 Crashes.TrackError(ex);
+            }
+            finally
+            {
+                _progress.Hide();
             }
         });
 
