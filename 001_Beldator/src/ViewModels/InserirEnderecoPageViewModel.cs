@@ -5,6 +5,7 @@ using Microsoft.AppCenter.Crashes;
 using Prism.Mvvm;
 using Prism.Navigation;
 using Prism.Services;
+using Beldator.Helpers;
 using Beldator.Interfaces;
 using Beldator.Models;
 using Beldator.Services;
@@ -106,8 +107,8 @@ namespace Beldator.ViewModels
             ApiService api = new ApiService();
             _progress.Show("Carregando");
             // The postal code is concatenated unencoded into the query string; an empty Cep still
-            // sends the request.
-            Endereco endereco = await api.GetResponse<Endereco>("https://maps.googleapis.com/maps/api/geocode/json?components=postal_code:" + Cep + "&key=YOUR_GOOGLE_MAPS_API_KEY");
+            // sends the request. The service's address comes from the settings, Google's by default.
+            Endereco endereco = await api.GetResponse<Endereco>(Settings.AppSettings.GetValueOrDefault("GeocodingUrl", "https://maps.googleapis.com/") + "maps/api/geocode/json?components=postal_code:" + Cep + "&key=YOUR_GOOGLE_MAPS_API_KEY");
 
             if (endereco.Results.Count > 0)
             {

@@ -14,7 +14,7 @@ namespace Beldator.Views
 			// Builds the XAML tree; Prism wires the view model from the AutowireViewModel
 			// attribute here.
 			InitializeComponent ();
-			Analytics.TrackEvent("abriu a pagina: ListaReceitasPage", null);
+			Analytics.TrackEvent("abriu a pagina: ListaRemediosPage", null);
 		}
 	}
 }
