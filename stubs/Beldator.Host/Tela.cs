@@ -144,6 +144,7 @@ namespace Beldator.Host
                         Console.WriteLine("-- (comando desconhecido)");
                     break;
             }
+            AtualizarPagina();
         }
 
         void Tocar(string texto) => Agir(texto, l => l.Tocar, l => l.Tocar());

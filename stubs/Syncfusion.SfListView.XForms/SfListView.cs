@@ -1,5 +1,6 @@
 // Stand-in for Syncfusion's SfListView: its items, selection and templates, with the properties
 // that the XAML sets; the platform draws a row from ItemTemplate for each item, then FooterTemplate.
+// It is a Grid, since the XAML sets Grid.ColumnSpacing on it.
 using System.Collections;
 using Xamarin.Forms;
 
@@ -16,7 +17,7 @@ namespace Syncfusion.ListView.XForms
         public int SpanCount { get; set; }
     }
 
-    public class SfListView : View
+    public class SfListView : Grid
     {
         public static readonly BindableProperty ItemsSourceProperty =
             BindableProperty.Create(nameof(ItemsSource), typeof(IEnumerable), typeof(SfListView));
@@ -49,7 +50,5 @@ namespace Syncfusion.ListView.XForms
         public bool IsScrollBarVisible { get; set; }
 
         public Thickness ItemSpacing { get; set; }
-
-        public Thickness Padding { get; set; }
     }
 }
