@@ -88,7 +88,7 @@ namespace Beldator.ViewModels
             {
                 _progress.Show("Carregando");
                 var location = new LocationUtil();
-                await location.PegarEndereco();
+                await location.PegarPosicao();
                 // Writes the backing field, so no property change is raised and the Endereco check
                 // in VoltarTelaAnterior still sees the earlier value.
                 endereco = LocationUtil.Endereco;
