@@ -104,7 +104,7 @@ namespace Beldator.Host
         {
             var partes = comando.Trim().Split(' ', 2);
             var resto = partes.Length > 1 ? partes[1].Trim() : "";
-            var divisao = resto.Split(" = ", 2);
+            var divisao = resto.Split('=', 2).Select(p => p.Trim()).ToArray();
             switch (partes[0])
             {
                 case "tap":
