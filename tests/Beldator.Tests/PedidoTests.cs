@@ -1,0 +1,104 @@
+using Xunit;
+
+namespace Beldator.Tests
+{
+    /// <summary>Building a request: medicine and prescription photos, typed medicines, the delivery address.</summary>
+    public class PedidoTests
+    {
+        [Fact]
+        public void FotosDeRemedios_TiraFotosComQuantidadeEPedeOrcamentos()
+        {
+            using var celular = new Celular();
+            var tela = celular.Fazer("tap Tirar foto da caixa");
+            Assert.StartsWith("== ListaRemediosPage", tela);
+            Assert.Contains("Entrega: Avenida Paulista, 1578", tela);
+            Assert.Contains("#1 QUANTIDADE | [1]", tela);
+            Assert.Contains("#2 QUANTIDADE | [1]", celular.Fazer("tap OUTRO REMÉDIO"));
+            Assert.Contains("#2 QUANTIDADE | [3]", celular.Fazer("type #2 = 3"));
+            tela = celular.Fazer("tap PEDIR ORÇAMENTOS");
+            Assert.StartsWith("== ConcluirOrcamentoPage", tela);
+            Assert.Contains("Entrega: Avenida Paulista, 1578", tela);
+            Assert.Contains("abriu a pagina: ListaRemediosPage", celular.Registro);
+
+            celular.Fazer("back");
+            celular.Fazer("back");
+            celular.Fazer("camera off");
+            Assert.Contains("Dispositivo não suporta a captura de imagens", celular.Fazer("tap Tirar foto da caixa"));
+            Assert.StartsWith("== MainPage", celular.Fazer("answer OK"));
+        }
+
+        [Fact]
+        public void FotosDeReceitas_TiraFotosEPedeOrcamentos()
+        {
+            using var celular = new Celular();
+            Assert.Contains("#1", celular.Fazer("tap Tirar foto da minha receita"));
+            Assert.Contains("#2", celular.Fazer("tap NOVA RECEITA"));
+            Assert.StartsWith("== ConcluirOrcamentoPage", celular.Fazer("tap PEDIR ORÇAMENTOS"));
+
+            celular.Fazer("back");
+            celular.Fazer("back");
+            celular.Fazer("camera off");
+            Assert.Contains("Dispositivo não suporta a captura de imagens", celular.Fazer("tap Tirar foto da minha receita"));
+            Assert.StartsWith("== MainPage", celular.Fazer("answer OK"));
+        }
+
+        [Fact]
+        public void DigitarRemedios_FiltraEscolheExcluiEPedeOuExigeReceita()
+        {
+            using var celular = new Celular();
+            celular.Fazer("tap Digitar o nome");
+            var tela = celular.Fazer("type O que você precisa? = d");
+            Assert.Contains("> Dipirona", tela);
+            Assert.Contains("> Dorflex", tela);
+            Assert.DoesNotContain("> Paracetamol", tela);
+            tela = celular.Fazer("tap Dipirona");
+            Assert.Contains("[O que você precisa?: ]", tela);
+            Assert.Contains("#1 Dipirona", tela);
+            celular.Fazer("type O que você precisa? = par");
+            celular.Fazer("tap Paracetamol");
+            Assert.Contains("#1 Dipirona | Dipirona sódica 500 mg, 10 comprimidos | [4]", celular.Fazer("type Dipirona = 4"));
+            Assert.Contains("Remédio removido", celular.Fazer("menu Paracetamol = Excluir"));
+            Assert.DoesNotContain("#2", celular.Fazer("answer OK"));
+            Assert.StartsWith("== ConcluirOrcamentoPage", celular.Fazer("tap PEDIR ORÇAMENTOS"));
+
+            celular.Fazer("back");
+            celular.Fazer("type O que você precisa? = riv");
+            celular.Fazer("tap Rivotril");
+            tela = celular.Fazer("tap PEDIR ORÇAMENTOS");
+            Assert.Contains("#2 Rivotril | Clonazepam 2 mg, 30 comprimidos | [1]", tela);
+            Assert.Contains("necessitam de prescrição médica", tela);
+            Assert.StartsWith("== ListaReceitasPage", celular.Fazer("answer OK tirar foto da receita"));
+        }
+
+        [Fact]
+        public void Endereco_PorCepOuPelaLocalizacaoDoAparelho()
+        {
+            using var celular = new Celular();
+            celular.Fazer("tap Tirar foto da caixa");
+            celular.Fazer("tap TROCAR");
+            Assert.Contains("[CONFIRMAR] (desativado)", celular.Fazer("type Digite aqui seu Cep = 0130200"));
+            Assert.DoesNotContain("(desativado)", celular.Fazer("type Digite aqui seu Cep = 01302000"));
+            var tela = celular.Fazer("tap CONFIRMAR");
+            Assert.StartsWith("== ListaRemediosPage", tela);
+            Assert.Contains("Entrega: Rua da Consolação, 930 \n", tela.Replace("\r", ""));
+
+            celular.Fazer("tap TROCAR");
+            celular.Fazer("type Digite aqui seu Cep = 99999999");
+            Assert.Contains("Entrega: Rua da Consolação, 930", celular.Fazer("tap CONFIRMAR"));
+
+            celular.Fazer("tap TROCAR");
+            Assert.Contains("Entrega: Avenida Paulista, 1578", celular.Fazer("tap USAR MINHA LOCALIZAÇÃO"));
+
+            // From the last step the address goes along: TROCAR, then OUTRO REMÉDIO keeps it.
+            celular.Fazer("tap PEDIR ORÇAMENTOS");
+            celular.Fazer("tap TROCAR");
+            celular.Fazer("type Digite aqui seu Cep = 01302000");
+            tela = celular.Fazer("tap CONFIRMAR");
+            Assert.StartsWith("== ConcluirOrcamentoPage", tela);
+            Assert.Contains("Entrega: Rua da Consolação, 930", tela);
+            tela = celular.Fazer("tap OUTRO REMÉDIO");
+            Assert.StartsWith("== ListaRemediosPage", tela);
+            Assert.Contains("Entrega: Rua da Consolação, 930", tela);
+        }
+    }
+}
