@@ -401,6 +401,8 @@ namespace Beldator.ViewModels
             {
                 Pedido.InfoCliente = new Cliente();
             }
+            // Raised again so the fields bound through these new objects follow them.
+            RaisePropertyChanged("Pedido");
 
             // Prefills fields from the customer's last purchase on a background task; the setters
             // fire property changes from that thread.
