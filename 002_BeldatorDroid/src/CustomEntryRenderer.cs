@@ -3,6 +3,7 @@ using Android.Graphics;
 using Xamarin.Forms;
 using Xamarin.Forms.Platform.Android;
 
+[assembly: ExportRenderer(typeof(Entry), typeof(Beldator.Droid.CustomEntryRenderer))]
 namespace Beldator.Droid
 {
     /// <summary>

@@ -42,6 +42,8 @@ namespace Beldator.Droid
 
 
             // Renderer and Forms setup run before LoadApplication, which builds the shared pages.
+            Plugin.CurrentActivity.CrossCurrentActivity.Current.Init(this, bundle);
+            Rg.Plugins.Popup.Popup.Init(this, bundle);
             BorderlessEntryRenderer.Init();
             Xamarin.Forms.Forms.Init(this, bundle);
             Xamarin.FormsMaps.Init(this, bundle);

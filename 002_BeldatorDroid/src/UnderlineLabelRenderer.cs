@@ -2,6 +2,7 @@ using Android.Content;
 using Android.Graphics;
 using Xamarin.Forms.Platform.Android;
 
+[assembly: Xamarin.Forms.ExportRenderer(typeof(Beldator.Controls.UnderlineLabel), typeof(Beldator.Droid.UnderlineLabelRenderer))]
 namespace Beldator.Droid
 {
     public class UnderlineLabelRenderer : LabelRenderer
