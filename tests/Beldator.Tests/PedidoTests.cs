@@ -5,6 +5,16 @@ namespace Beldator.Tests
     /// <summary>Building a request: medicine and prescription photos, typed medicines, the delivery address.</summary>
     public class PedidoTests
     {
+        /// <summary>Back on the home page with the camera off, the tile's page says so and goes back.</summary>
+        static void SemCameraAvisaEVolta(Celular celular, string bloco)
+        {
+            celular.Fazer("back");
+            celular.Fazer("back");
+            celular.Fazer("camera off");
+            Assert.Contains("Dispositivo não suporta a captura de imagens", celular.Fazer("tap " + bloco));
+            Assert.StartsWith("== MainPage", celular.Fazer("answer OK"));
+        }
+
         [Fact]
         public void FotosDeRemedios_TiraFotosComQuantidadeEPedeOrcamentos()
         {
@@ -20,11 +30,7 @@ namespace Beldator.Tests
             Assert.Contains("Entrega: Avenida Paulista, 1578", tela);
             Assert.Contains("abriu a pagina: ListaRemediosPage", celular.Registro);
 
-            celular.Fazer("back");
-            celular.Fazer("back");
-            celular.Fazer("camera off");
-            Assert.Contains("Dispositivo não suporta a captura de imagens", celular.Fazer("tap Tirar foto da caixa"));
-            Assert.StartsWith("== MainPage", celular.Fazer("answer OK"));
+            SemCameraAvisaEVolta(celular, "Tirar foto da caixa");
         }
 
         [Fact]
@@ -35,11 +41,7 @@ namespace Beldator.Tests
             Assert.Contains("#2", celular.Fazer("tap NOVA RECEITA"));
             Assert.StartsWith("== ConcluirOrcamentoPage", celular.Fazer("tap PEDIR ORÇAMENTOS"));
 
-            celular.Fazer("back");
-            celular.Fazer("back");
-            celular.Fazer("camera off");
-            Assert.Contains("Dispositivo não suporta a captura de imagens", celular.Fazer("tap Tirar foto da minha receita"));
-            Assert.StartsWith("== MainPage", celular.Fazer("answer OK"));
+            SemCameraAvisaEVolta(celular, "Tirar foto da minha receita");
         }
 
         [Fact]
