@@ -31,20 +31,6 @@ namespace Beldator.Host
 
         public override void Post(SendOrPostCallback d, object state) => _fila.Add(() => d(state));
 
-        public override void Send(SendOrPostCallback d, object state)
-        {
-            if (NaThreadPrincipal)
-            {
-                d(state);
-                return;
-            }
-            using (var feito = new ManualResetEventSlim())
-            {
-                Post(_ => { try { d(state); } finally { feito.Set(); } }, null);
-                feito.Wait();
-            }
-        }
-
         public override SynchronizationContext CreateCopy() => this;
 
         public bool Executar(TimeSpan espera)

@@ -111,10 +111,10 @@ namespace Beldator.Host
                     Tocar(resto);
                     break;
                 case "type":
-                    Agir(divisao[0], l => l.Digitar, l => l.Digitar(divisao.ElementAtOrDefault(1) ?? ""));
+                    Agir(divisao[0], l => l.Digitar != null, l => l.Digitar(divisao.ElementAtOrDefault(1) ?? ""));
                     break;
                 case "menu":
-                    Agir(divisao[0], l => l.Celula?.ContextActions.Count > 0 ? l.Digitar ?? (_ => { }) : null, l =>
+                    Agir(divisao[0], l => l.Celula?.ContextActions.Count > 0, l =>
                     {
                         var acao = l.Celula.ContextActions.FirstOrDefault(m => m.Text == divisao.ElementAtOrDefault(1));
                         if (acao == null)
@@ -147,10 +147,10 @@ namespace Beldator.Host
             AtualizarPagina();
         }
 
-        void Tocar(string texto) => Agir(texto, l => l.Tocar, l => l.Tocar());
+        void Tocar(string texto) => Agir(texto, l => l.Tocar != null, l => l.Tocar());
 
         /// <summary>Acts on the first line that holds the text and can take that action.</summary>
-        void Agir(string texto, Func<Linha, Delegate> acao, Action<Linha> executar)
+        void Agir(string texto, Func<Linha, bool> podeAgir, Action<Linha> executar)
         {
             if (_alertas.Any())
             {
@@ -163,7 +163,7 @@ namespace Beldator.Host
                 return;
             }
             var popup = PopupNavigation.Instance.PopupStack.LastOrDefault();
-            var linha = Linhas((Element)popup ?? PaginaVisivel()).FirstOrDefault(l => acao(l) != null && l.Texto.Contains(texto));
+            var linha = Linhas((Element)popup ?? PaginaVisivel()).FirstOrDefault(l => podeAgir(l) && l.Texto.Contains(texto));
             if (linha == null)
                 Console.WriteLine($"-- (nada na tela com \"{texto}\")");
             else
