@@ -235,8 +235,6 @@ namespace Beldator.Host
             }
             if (elemento is View view && view.GestureRecognizers.OfType<TapGestureRecognizer>().Any())
                 gesto = view;
-            var habilitado = ativo;
-            var alvo = gesto;
             switch (elemento)
             {
                 case Label label:
@@ -245,19 +243,19 @@ namespace Beldator.Host
                         linhas.Add(new Linha
                         {
                             Texto = texto,
-                            Tocar = alvo == null ? null : () =>
+                            Tocar = gesto == null ? null : () =>
                             {
-                                if (habilitado)
-                                    foreach (var toque in alvo.GestureRecognizers.OfType<TapGestureRecognizer>().ToList())
-                                        toque.SendTapped(alvo);
+                                if (ativo)
+                                    foreach (var toque in gesto.GestureRecognizers.OfType<TapGestureRecognizer>().ToList())
+                                        toque.SendTapped(gesto);
                             }
                         });
                     return;
                 case Button botao:
-                    linhas.Add(new Linha { Texto = $"[{botao.Text}]" + (habilitado ? "" : " (desativado)"), Botao = true, Tocar = () => { if (habilitado) botao.SendClicked(); } });
+                    linhas.Add(new Linha { Texto = $"[{botao.Text}]" + (ativo ? "" : " (desativado)"), Botao = true, Tocar = () => { if (ativo) botao.SendClicked(); } });
                     return;
                 case Xamarin.Forms.CheckBox caixa:
-                    linhas.Add(new Linha { Texto = caixa.IsChecked ? "[x]" : "[ ]", Tocar = () => { if (habilitado) caixa.IsChecked = !caixa.IsChecked; } });
+                    linhas.Add(new Linha { Texto = caixa.IsChecked ? "[x]" : "[ ]", Tocar = () => { if (ativo) caixa.IsChecked = !caixa.IsChecked; } });
                     return;
                 case Entry entrada:
                     linhas.Add(new Linha
@@ -265,7 +263,7 @@ namespace Beldator.Host
                         Texto = $"[{entrada.Placeholder}: {entrada.Text}]",
                         Digitar = valor =>
                         {
-                            if (!habilitado)
+                            if (!ativo)
                                 return;
                             // As the user types: a character at a time.
                             entrada.Text = "";
