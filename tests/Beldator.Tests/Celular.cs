@@ -121,6 +121,19 @@ namespace Beldator.Tests
             return Tela = LerTela();
         }
 
+        /// <summary>
+        /// Lets the app run until the screen holds this text and no progress covers it, for work
+        /// the host's idle check does not see (a poll, a task between device calls), within a
+        /// generous limit.
+        /// </summary>
+        public string Esperar(string texto, int segundos = 60)
+        {
+            var limite = DateTime.UtcNow.AddSeconds(segundos);
+            while ((!Tela.Contains(texto) || Tela.Contains("-- progresso:")) && DateTime.UtcNow < limite)
+                Fazer("wait 0.5");
+            return Tela;
+        }
+
         /// <summary>Plays a drugstore or a person: changes the database file while the app runs.</summary>
         public void Gravar(Action<JObject> mudanca)
         {

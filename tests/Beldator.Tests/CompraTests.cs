@@ -78,7 +78,8 @@ namespace Beldator.Tests
             using var celular = new Celular(ComOrcamentos(1, cliente));
             celular.Fazer("tap VER MEUS PEDIDOS");
             celular.Fazer("tap Drogaria 1");
-            var tela = celular.Fazer("tap COMPRAR");
+            celular.Fazer("tap COMPRAR");
+            var tela = celular.Esperar("[Complemento: casa]");
             Assert.Contains("[Seu Nome: Ana]", tela);
             Assert.Contains("[Seu telefone: (11)98765-4321]", tela);
             Assert.Contains("[Rua/Av: Rua Augusta]", tela);

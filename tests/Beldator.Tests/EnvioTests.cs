@@ -12,6 +12,7 @@ namespace Beldator.Tests
         static void PedirOrcamentoDeUmaFoto(Celular celular)
         {
             celular.Fazer("tap Tirar foto da caixa");
+            celular.Esperar("Entrega: Avenida Paulista, 1578");
             celular.Fazer("tap PEDIR ORÇAMENTOS");
         }
 
@@ -75,7 +76,7 @@ namespace Beldator.Tests
             // The drugstore reads who asked from its request and answers under Pedidos/<player id>.
             celular.Gravar(banco => Celular.Orcamento(banco, "-Orcamento1", "Farmácia Consolação",
                 (string)banco["OrcamentoSolicitado"]["farmacia-consolacao"].Values().Single()["PlayerID"]));
-            var tela = celular.Fazer("wait 6");
+            var tela = celular.Esperar("== ListaOrcamentosPage");
             Assert.StartsWith("== ListaOrcamentosPage", tela);
             Assert.Contains("#1 Farmácia Consolação", tela);
         }

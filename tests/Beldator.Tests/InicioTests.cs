@@ -41,9 +41,11 @@ namespace Beldator.Tests
         public void Blocos_AbremCadaListaOuSemConexao()
         {
             using var celular = new Celular();
-            Assert.StartsWith("== ListaReceitasPage", celular.Fazer("tap Tirar foto da minha receita"));
+            celular.Fazer("tap Tirar foto da minha receita");
+            Assert.StartsWith("== ListaReceitasPage", celular.Esperar("Entrega: Avenida Paulista, 1578"));
             celular.Fazer("back");
-            Assert.StartsWith("== ListaRemediosPage", celular.Fazer("tap Tirar foto da caixa"));
+            celular.Fazer("tap Tirar foto da caixa");
+            Assert.StartsWith("== ListaRemediosPage", celular.Esperar("Entrega: Avenida Paulista, 1578"));
             celular.Fazer("back");
             Assert.StartsWith("== ListaDigitarRemediosPage", celular.Fazer("tap Digitar o nome"));
             celular.Fazer("back");

@@ -1,3 +1,7 @@
+using System;
+using System.IO;
+using System.Linq;
+using Newtonsoft.Json.Linq;
 using Xunit;
 
 namespace Beldator.Tests
@@ -8,8 +12,8 @@ namespace Beldator.Tests
         /// <summary>Back on the home page with the camera off, the tile's page says so and goes back.</summary>
         static void SemCameraAvisaEVolta(Celular celular, string bloco)
         {
-            celular.Fazer("back");
-            celular.Fazer("back");
+            for (var i = 0; i < 5 && !celular.Tela.StartsWith("== MainPage"); i++)
+                celular.Fazer("back");
             celular.Fazer("camera off");
             Assert.Contains("Dispositivo não suporta a captura de imagens", celular.Fazer("tap " + bloco));
             Assert.StartsWith("== MainPage", celular.Fazer("answer OK"));
@@ -19,7 +23,8 @@ namespace Beldator.Tests
         public void FotosDeRemedios_TiraFotosComQuantidadeEPedeOrcamentos()
         {
             using var celular = new Celular();
-            var tela = celular.Fazer("tap Tirar foto da caixa");
+            celular.Fazer("tap Tirar foto da caixa");
+            var tela = celular.Esperar("Entrega: Avenida Paulista, 1578");
             Assert.StartsWith("== ListaRemediosPage", tela);
             Assert.Contains("Entrega: Avenida Paulista, 1578", tela);
             Assert.Contains("#1 QUANTIDADE | [1]", tela);
@@ -34,18 +39,31 @@ namespace Beldator.Tests
         }
 
         [Fact]
-        public void FotosDeReceitas_TiraFotosEPedeOrcamentos()
+        public void FotosDeReceitas_TiraFotosEEnviaAsReceitasAsDrogarias()
         {
             using var celular = new Celular();
-            Assert.Contains("#1", celular.Fazer("tap Tirar foto da minha receita"));
+            celular.Fazer("tap Tirar foto da minha receita");
+            Assert.Contains("#1", celular.Esperar("Entrega: Avenida Paulista, 1578"));
             Assert.Contains("#2", celular.Fazer("tap NOVA RECEITA"));
             Assert.StartsWith("== ConcluirOrcamentoPage", celular.Fazer("tap PEDIR ORÇAMENTOS"));
+            Assert.StartsWith("== AguardarOrcamentoPage", celular.Fazer("tap CONCLUIR ORÇAMENTO"));
+
+            var solicitados = (JObject)celular.Banco["OrcamentoSolicitado"];
+            Assert.Equal(2, solicitados.Count);
+            foreach (var drogaria in solicitados.Properties())
+            {
+                var orcamento = celular.Entradas("OrcamentoSolicitado/" + drogaria.Name).Single();
+                Assert.Null(orcamento["ListaRemedios"]);
+                var fotos = orcamento["ListaReceitas"].Select(r => new Uri((string)r["FotoString"]).LocalPath).ToArray();
+                Assert.Equal(2, fotos.Distinct().Count());
+                Assert.All(fotos, foto => Assert.True(File.Exists(foto)));
+            }
 
             SemCameraAvisaEVolta(celular, "Tirar foto da minha receita");
         }
 
         [Fact]
-        public void DigitarRemedios_FiltraEscolheExcluiEPedeOuExigeReceita()
+        public void DigitarRemedios_FiltraEscolheExcluiEEnviaOuExigeReceita()
         {
             using var celular = new Celular();
             celular.Fazer("tap Digitar o nome");
@@ -61,13 +79,21 @@ namespace Beldator.Tests
             Assert.Contains("#1 Dipirona | Dipirona sódica 500 mg, 10 comprimidos | [4]", celular.Fazer("type Dipirona = 4"));
             Assert.Contains("Remédio removido", celular.Fazer("menu Paracetamol = Excluir"));
             Assert.DoesNotContain("#2", celular.Fazer("answer OK"));
+            celular.Fazer("type O que você precisa? = dor");
+            Assert.Contains("#2 Dorflex | Relaxante muscular, 10 comprimidos | [0]", celular.Fazer("tap Dorflex"));
             Assert.StartsWith("== ConcluirOrcamentoPage", celular.Fazer("tap PEDIR ORÇAMENTOS"));
+            Assert.StartsWith("== AguardarOrcamentoPage", celular.Fazer("tap CONCLUIR ORÇAMENTO"));
 
+            // The typed quantity goes out as typed; a row left at 0 goes out as 1.
+            var remedios = celular.Entradas("OrcamentoSolicitado/drogaria-paulista").Single()["ListaRemedios"];
+            Assert.Equal(new[] { "Dipirona 4", "Dorflex 1" }, remedios.Select(r => $"{r["NomeRemedio"]} {r["Quantidade"]}"));
+
+            celular.Fazer("back");
             celular.Fazer("back");
             celular.Fazer("type O que você precisa? = riv");
             celular.Fazer("tap Rivotril");
             tela = celular.Fazer("tap PEDIR ORÇAMENTOS");
-            Assert.Contains("#2 Rivotril | Clonazepam 2 mg, 30 comprimidos | [1]", tela);
+            Assert.Contains("#3 Rivotril | Clonazepam 2 mg, 30 comprimidos | [1]", tela);
             Assert.Contains("necessitam de prescrição médica", tela);
             Assert.StartsWith("== ListaReceitasPage", celular.Fazer("answer OK tirar foto da receita"));
         }
@@ -77,6 +103,7 @@ namespace Beldator.Tests
         {
             using var celular = new Celular();
             celular.Fazer("tap Tirar foto da caixa");
+            celular.Esperar("Entrega: Avenida Paulista, 1578");
             celular.Fazer("tap TROCAR");
             Assert.Contains("[CONFIRMAR] (desativado)", celular.Fazer("type Digite aqui seu Cep = 0130200"));
             Assert.DoesNotContain("(desativado)", celular.Fazer("type Digite aqui seu Cep = 01302000"));
