@@ -6,7 +6,7 @@ using Android.Content;
 using Android.Widget;
 using Xamarin.Forms.Platform.Android;
 using Xamarin.Forms;
-using FFImageLoading.Forms.Droid;
+using FFImageLoading.Forms.Platform;
 using Beldator;
 using Com.OneSignal;
 using Android.OS;
