@@ -134,6 +134,16 @@ namespace Beldator.Tests
             return Tela;
         }
 
+        /// <summary>
+        /// Taps a photo tile and waits for its page's address, which the page looks up in the
+        /// background (at the host's default position).
+        /// </summary>
+        public string AbrirFotos(string bloco)
+        {
+            Fazer("tap " + bloco);
+            return Esperar("Entrega: Avenida Paulista, 1578");
+        }
+
         /// <summary>Plays a drugstore or a person: changes the database file while the app runs.</summary>
         public void Gravar(Action<JObject> mudanca)
         {

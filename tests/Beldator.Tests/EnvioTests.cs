@@ -11,8 +11,7 @@ namespace Beldator.Tests
     {
         static void PedirOrcamentoDeUmaFoto(Celular celular)
         {
-            celular.Fazer("tap Tirar foto da caixa");
-            celular.Esperar("Entrega: Avenida Paulista, 1578");
+            celular.AbrirFotos("Tirar foto da caixa");
             celular.Fazer("tap PEDIR ORÇAMENTOS");
         }
 

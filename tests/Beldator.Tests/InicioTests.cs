@@ -41,11 +41,9 @@ namespace Beldator.Tests
         public void Blocos_AbremCadaListaOuSemConexao()
         {
             using var celular = new Celular();
-            celular.Fazer("tap Tirar foto da minha receita");
-            Assert.StartsWith("== ListaReceitasPage", celular.Esperar("Entrega: Avenida Paulista, 1578"));
+            Assert.StartsWith("== ListaReceitasPage", celular.AbrirFotos("Tirar foto da minha receita"));
             celular.Fazer("back");
-            celular.Fazer("tap Tirar foto da caixa");
-            Assert.StartsWith("== ListaRemediosPage", celular.Esperar("Entrega: Avenida Paulista, 1578"));
+            Assert.StartsWith("== ListaRemediosPage", celular.AbrirFotos("Tirar foto da caixa"));
             celular.Fazer("back");
             Assert.StartsWith("== ListaDigitarRemediosPage", celular.Fazer("tap Digitar o nome"));
             celular.Fazer("back");

@@ -23,8 +23,7 @@ namespace Beldator.Tests
         public void FotosDeRemedios_TiraFotosComQuantidadeEPedeOrcamentos()
         {
             using var celular = new Celular();
-            celular.Fazer("tap Tirar foto da caixa");
-            var tela = celular.Esperar("Entrega: Avenida Paulista, 1578");
+            var tela = celular.AbrirFotos("Tirar foto da caixa");
             Assert.StartsWith("== ListaRemediosPage", tela);
             Assert.Contains("Entrega: Avenida Paulista, 1578", tela);
             Assert.Contains("#1 QUANTIDADE | [1]", tela);
@@ -42,8 +41,7 @@ namespace Beldator.Tests
         public void FotosDeReceitas_TiraFotosEEnviaAsReceitasAsDrogarias()
         {
             using var celular = new Celular();
-            celular.Fazer("tap Tirar foto da minha receita");
-            Assert.Contains("#1", celular.Esperar("Entrega: Avenida Paulista, 1578"));
+            Assert.Contains("#1", celular.AbrirFotos("Tirar foto da minha receita"));
             Assert.Contains("#2", celular.Fazer("tap NOVA RECEITA"));
             Assert.StartsWith("== ConcluirOrcamentoPage", celular.Fazer("tap PEDIR ORÇAMENTOS"));
             Assert.StartsWith("== AguardarOrcamentoPage", celular.Fazer("tap CONCLUIR ORÇAMENTO"));
@@ -102,8 +100,7 @@ namespace Beldator.Tests
         public void Endereco_PorCepOuPelaLocalizacaoDoAparelho()
         {
             using var celular = new Celular();
-            celular.Fazer("tap Tirar foto da caixa");
-            celular.Esperar("Entrega: Avenida Paulista, 1578");
+            celular.AbrirFotos("Tirar foto da caixa");
             celular.Fazer("tap TROCAR");
             Assert.Contains("[CONFIRMAR] (desativado)", celular.Fazer("type Digite aqui seu Cep = 0130200"));
             Assert.DoesNotContain("(desativado)", celular.Fazer("type Digite aqui seu Cep = 01302000"));
