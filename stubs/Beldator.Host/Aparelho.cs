@@ -1,6 +1,7 @@
 // The phone's parts that the Android head gives through [assembly: Dependency], played on the text
 // screen: the GPS settings and the progress overlay; and the stand-in for Google's geocoding web
-// service, a small HTTP server on 127.0.0.1 answering from stubs/data/geocoding.json.
+// service, a small HTTP server on 127.0.0.1 answering from stubs/data/geocoding.json (unreachable
+// while the device's network is off).
 using System;
 using System.Linq;
 using System.Net;
@@ -63,6 +64,12 @@ namespace Beldator.Host
 
         static void Responder(HttpListenerContext contexto)
         {
+            // Without the device's network the request does not reach the service.
+            if (!Plugin.Connectivity.CrossConnectivity.Current.IsConnected)
+            {
+                contexto.Response.Abort();
+                return;
+            }
             var cep = (contexto.Request.QueryString["components"] ?? "").Replace("postal_code:", "");
             var resultados = Lugar.Todos().Where(l => l.Cep == cep).Select(l => new
             {

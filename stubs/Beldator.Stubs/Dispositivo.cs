@@ -1,6 +1,7 @@
 // The phone's storage and timing, shared by the stand-ins in this project: files live in
 // $BELDATOR_DATA (by default a folder under the user's local application data), and every call
 // answers asynchronously, as a device does. Pendentes lets the host wait until the app is idle.
+// A server call fails while the device's network is off.
 using System;
 using System.IO;
 using System.Threading;
@@ -28,6 +29,13 @@ namespace Beldator.Stubs
 
         /// <summary>A seed file of stubs/data, copied beside the assemblies.</summary>
         public static string Semente(string arquivo) => Path.Combine(AppContext.BaseDirectory, "data", arquivo);
+
+        /// <summary>A server call fails, as without a connection, while the network is off.</summary>
+        public static void ExigirRede()
+        {
+            if (!Plugin.Connectivity.CrossConnectivity.Current.IsConnected)
+                throw new System.Net.Http.HttpRequestException("Sem conexão com a rede");
+        }
 
         public static async Task<T> Responder<T>(Func<T> trabalho)
         {

@@ -2,6 +2,7 @@
 // Database is a JSON tree kept in $BELDATOR_DATA/firebase.json (started from stubs/data/firebase.json),
 // read again on every request and written after every change, so that a drugstore, played by a
 // person or a test editing that file, can answer. Storage copies a photo into $BELDATOR_DATA/storage.
+// Both fail while the device's network is off.
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -72,6 +73,7 @@ namespace Firebase.Xamarin.Database
 
         internal static T Usar<T>(Func<JObject, T> trabalho, bool gravar)
         {
+            Dispositivo.ExigirRede();
             lock (Trava)
             {
                 if (!File.Exists(Arquivo))
@@ -162,6 +164,7 @@ namespace Firebase.Storage
         /// <summary>Copies the stream and answers the file's address.</summary>
         public Task<string> PutAsync(Stream stream) => Dispositivo.Responder(() =>
         {
+            Dispositivo.ExigirRede();
             var pasta = Path.Combine(Dispositivo.Pasta, "storage");
             Directory.CreateDirectory(pasta);
             var arquivo = Path.Combine(pasta, _nome);

@@ -1,7 +1,8 @@
 // Stand-in for Prism.Forms' navigation (Prism 6.3 API) and Prism.Plugin.Popups' extensions.
 // An absolute name ("/A/B", "//A/B") makes a new MainPage, a NavigationPage segment wrapping the
 // pages after it; a relative name pushes onto the NavigationPage of the page on top, or modally
-// where there is none. Page and view model both hear OnNavigatingTo, OnNavigatedTo and OnNavigatedFrom.
+// where there is none. Page and view model both hear OnNavigatingTo, OnNavigatedTo and OnNavigatedFrom,
+// also when the device's back button pops a NavigationPage.
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -48,6 +49,7 @@ namespace Prism.Navigation
     public class PageNavigationService : INavigationService
     {
         readonly Func<string, Page> _criarPagina;
+        static bool _voltando;
 
         public PageNavigationService(Func<string, Page> criarPagina) => _criarPagina = criarPagina;
 
@@ -74,7 +76,7 @@ namespace Prism.Navigation
         public async Task NavigateAsync(string name, NavigationParameters parameters = null, bool? useModalNavigation = null, bool animated = true)
         {
             parameters = parameters ?? new NavigationParameters();
-            var anterior = PaginaNoTopo();
+            var anterior = PaginaNoTopo() is NavigationPage navegacaoAnterior ? navegacaoAnterior.CurrentPage : PaginaNoTopo();
             var paginas = name.Split(new[] { '/' }, StringSplitOptions.RemoveEmptyEntries).Select(CriarPagina).ToList();
             Avisar<INavigatingAware>(paginas.Last(), a => a.OnNavigatingTo(parameters));
 
@@ -84,6 +86,15 @@ namespace Prism.Navigation
                 aEmpilhar = paginas.Skip(1);
                 if (paginas[0] is NavigationPage raiz)
                 {
+                    // Prism's NavigationPageSystemGoBackBehavior: the device's back button pops the
+                    // page, and both pages hear it as a navigation.
+                    raiz.Popped += (s, e) =>
+                    {
+                        if (_voltando)
+                            return;
+                        Avisar<INavigatedAware>(e.Page, a => a.OnNavigatedFrom(new NavigationParameters()));
+                        Avisar<INavigatedAware>(raiz.CurrentPage, a => a.OnNavigatedTo(new NavigationParameters()));
+                    };
                     foreach (var pagina in aEmpilhar)
                         await raiz.PushAsync(pagina, false);
                     aEmpilhar = Enumerable.Empty<Page>();
@@ -107,7 +118,17 @@ namespace Prism.Navigation
             parameters = parameters ?? new NavigationParameters();
             Page removida;
             if (PaginaNoTopo() is NavigationPage navegacao && navegacao.StackDepth > 1)
-                removida = await navegacao.PopAsync(animated);
+            {
+                _voltando = true;
+                try
+                {
+                    removida = await navegacao.PopAsync(animated);
+                }
+                finally
+                {
+                    _voltando = false;
+                }
+            }
             else if (Navegacao.ModalStack.Count > 0)
                 removida = await Navegacao.PopModalAsync(animated);
             else
