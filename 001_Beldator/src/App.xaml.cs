@@ -51,6 +51,7 @@ namespace Beldator
             if (!CrossConnectivity.Current.IsConnected)
             {
                 NavigationService.NavigateAsync("//NavigationPage/SemConexaoPage");
+                return;
             }
             // Location is checked after connectivity. When it is off, the later checks are
             // skipped.
@@ -74,7 +75,7 @@ namespace Beldator
 
             // This is null when there is no main page, navigation or stack yet, which starts the
             // app at MainPage.
-            var _paginaAtual = Application.Current.MainPage?.Navigation?.NavigationStack?.Last();
+            var _paginaAtual = Application.Current.MainPage?.Navigation?.NavigationStack?.LastOrDefault();
 
             if (_paginaAtual == null)
             {

@@ -1,4 +1,5 @@
 using System;
+using System.Threading;
 using System.Threading.Tasks;
 using Prism.Commands;
 using Prism.Mvvm;
@@ -14,6 +15,7 @@ namespace Beldator.ViewModels
 	public class AguardarOrcamentoPageViewModel : BindableBase, INavigationAware
 	{
 		private readonly INavigationService _navigationService;
+		private CancellationTokenSource _espera;
 
 		public AguardarOrcamentoPageViewModel( INavigationService navigationService )
 		{
@@ -23,12 +25,15 @@ namespace Beldator.ViewModels
 
         private async void IrListaOrcamentos()
         {
-            // Polls every 5 seconds with no upper bound; if no active order ever appears the loop
-            // keeps running even after leaving this page.
-            while (!await new Pedidos().PedidosAtivosAsync())
+            // Polls every 5 seconds with no upper bound while this page is shown; leaving it stops
+            // the loop, and coming back to it starts a new one.
+            var espera = _espera = new CancellationTokenSource();
+            while (!espera.IsCancellationRequested && !await new Pedidos().PedidosAtivosAsync())
             {
                 await Task.Delay(5000);
             }
+            if (espera.IsCancellationRequested)
+                return;
 
             // The absolute URI resets the navigation stack, so back does not return to the waiting
             // screen.
@@ -37,12 +42,13 @@ namespace Beldator.ViewModels
 
 		public void OnNavigatedFrom(NavigationParameters parameters)
 		{
-
+			_espera.Cancel();
 		}
 
 		public void OnNavigatedTo(NavigationParameters parameters)
 		{
-
+			if (_espera.IsCancellationRequested)
+				IrListaOrcamentos();
 		}
 
 		public void OnNavigatingTo(NavigationParameters parameters)

@@ -294,24 +294,34 @@ namespace Beldator.ViewModels
                 PegarDados();
                 if (ValidarCampos())
                 {
-                    await FirebaseService.firebase
-                              .Child(string.Format("Concluidos/" + "{0}", Pedido.DrogariaKey))
-                              .PostAsync(Pedido);
+                    try
+                    {
+                        await FirebaseService.firebase
+                                  .Child(string.Format("Concluidos/" + "{0}", Pedido.DrogariaKey))
+                                  .PostAsync(Pedido);
 
-                    // The node is deleted first so the following POST leaves a single saved
-                    // customer record, which OnNavigatedTo reads with FirstOrDefault.
-                    await FirebaseService.firebase
-                    .Child(string.Format("Clientes/{0}", OneSignalUtil.PlayerID))
-                    .DeleteAsync();
+                        // The node is deleted first so the following POST leaves a single saved
+                        // customer record, which OnNavigatedTo reads with FirstOrDefault.
+                        await FirebaseService.firebase
+                        .Child(string.Format("Clientes/{0}", OneSignalUtil.PlayerID))
+                        .DeleteAsync();
 
-                    await FirebaseService.firebase
-                              .Child(string.Format("Clientes/" + "{0}", OneSignalUtil.PlayerID))
-                              .PostAsync(pedido.InfoCliente, true);
-                    
-                    await new Pedidos().DeletePedidosAsync();
+                        await FirebaseService.firebase
+                                  .Child(string.Format("Clientes/" + "{0}", OneSignalUtil.PlayerID))
+                                  .PostAsync(pedido.InfoCliente, true);
+                        
+                        await new Pedidos().DeletePedidosAsync();
 
-                    IrPedidoConcluido();    // vai para a tela de pedido concluido 
-                    Analytics.TrackEvent("Compra realizada");
+                        IrPedidoConcluido();    // vai para a tela de pedido concluido 
+                        Analytics.TrackEvent("Compra realizada");
+                    }
+                    catch (Exception e)
+                    {
+                        // The user stays here and can finish again.
+                        Crashes.TrackError(e);
+                        _progress.Hide();
+                        await _pageDialog.DisplayAlertAsync("Ops...", "Ocorreu um erro inesperado. tente novamente mais tarde", "Ok");
+                    }
                 }
 
                 // Reached also when validation fails, so the progress indicator is always hidden

@@ -97,8 +97,10 @@ namespace Beldator.ViewModels
             }
             catch (Exception e)
             {
-                // On failure the progress indicator stays shown and the page does not go back.
+                // On failure the page does not go back.
                 Crashes.TrackError(e);
+                _progress.Hide();
+                await _pageDialog.DisplayAlertAsync("Ops.. ", "Não foi possivel determinar seu endereco", "OK");
             }
         }
 
@@ -106,24 +108,35 @@ namespace Beldator.ViewModels
         {
             ApiService api = new ApiService();
             _progress.Show("Carregando");
-            // The postal code is concatenated unencoded into the query string; an empty Cep still
-            // sends the request. The service's address comes from the settings, Google's by default.
-            Endereco endereco = await api.GetResponse<Endereco>(Settings.AppSettings.GetValueOrDefault("GeocodingUrl", "https://maps.googleapis.com/") + "maps/api/geocode/json?components=postal_code:" + Cep + "&key=YOUR_GOOGLE_MAPS_API_KEY");
-
-            if (endereco.Results.Count > 0)
+            try
             {
-                var firstElement = endereco.Results.FirstOrDefault();
-                string[] str = new string[5];
-                // Keeps the text before the first '-' of the returned address; with no '-' the
-                // whole string is kept.
-                str = firstElement.Logradouro.Split('-');
+                // The postal code is concatenated unencoded into the query string; an empty Cep still
+                // sends the request. The service's address comes from the settings, Google's by default.
+                Endereco endereco = await api.GetResponse<Endereco>(Settings.AppSettings.GetValueOrDefault("GeocodingUrl", "https://maps.googleapis.com/") + "maps/api/geocode/json?components=postal_code:" + Cep + "&key=YOUR_GOOGLE_MAPS_API_KEY");
 
-                Endereco = str.FirstOrDefault();
-                LocationUtil.Endereco = Endereco;
-                // Coordinates are only updated on a hit, so a lookup with no results leaves the
-                // previous static values in place.
-                Latitude = firstElement.Local.Localizacao.Latitude;
-                Longitude = firstElement.Local.Localizacao.Longitude;
+                if (endereco.Results.Count > 0)
+                {
+                    var firstElement = endereco.Results.FirstOrDefault();
+                    string[] str = new string[5];
+                    // Keeps the text before the first '-' of the returned address; with no '-' the
+                    // whole string is kept.
+                    str = firstElement.Logradouro.Split('-');
+
+                    Endereco = str.FirstOrDefault();
+                    LocationUtil.Endereco = Endereco;
+                    // Coordinates are only updated on a hit, so a lookup with no results leaves the
+                    // previous static values in place.
+                    Latitude = firstElement.Local.Localizacao.Latitude;
+                    Longitude = firstElement.Local.Localizacao.Longitude;
+                }
+            }
+            catch (Exception e)
+            {
+                // A failed lookup, or an answer without results, stays on this page.
+                Crashes.TrackError(e);
+                _progress.Hide();
+                await _pageDialog.DisplayAlertAsync("Ops.. ", "Não foi possivel determinar seu endereco", "OK");
+                return;
             }
             // Runs on both hit and miss, so the page always goes back after a lookup that does not
             // throw.
