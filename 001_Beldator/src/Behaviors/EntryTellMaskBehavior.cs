@@ -28,7 +28,7 @@ namespace Beldator.Behaviors {
                 }
             }
 
-            if (entry.Text.Length > 10) {
+            if (entry.Text?.Length > 10) {
                 string tell = entry.Text;
                 entry.Text = tell.Remove(entry.Text.Length - 1);
             }

@@ -18,7 +18,7 @@ namespace Beldator.Models
 
         public void SetID(string id) => Id = id;
 
-        public string DataHora => DateTime.Now.ToString("dd/MM/yyyy hh:mm:ss");
+        public string DataHora => DateTime.Now.ToString("dd/MM/yyyy HH:mm:ss");
 
         [JsonProperty("FotoString")]
         public string FotoString { get; set; }
@@ -107,7 +107,7 @@ namespace Beldator.Models
 
         public Cliente InfoCliente { get; set; }
 
-        public DateTime DataCriacao => DateTime.Now;
+        public DateTime DataCriacao { get; set; } = DateTime.Now;
 
         public async Task<bool> PedidosAtivosAsync()
         {

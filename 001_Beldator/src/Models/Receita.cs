@@ -10,7 +10,7 @@ namespace Beldator.Models
 
         public void SetID(string id) => Id = id;
 
-        public string DataHora => DateTime.Now.ToString("dd/MM/yyyy hh:mm:ss");
+        public string DataHora => DateTime.Now.ToString("dd/MM/yyyy HH:mm:ss");
         public ImageSource Foto { get; set; }
 
         public Stream FotoStream { get; set; }

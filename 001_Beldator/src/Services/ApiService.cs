@@ -10,6 +10,7 @@ namespace Beldator.Services {
 
         public async Task<T> GetResponse<T>(string ApiUrl) where T : class {
             try {
+                client.DefaultRequestHeaders.Accept.Clear();
                 client.DefaultRequestHeaders.Accept.Add(new MediaTypeWithQualityHeaderValue("application/json"));
                 return JsonConvert.DeserializeObject<T>(await (await client.GetAsync(ApiUrl)).Content.ReadAsStringAsync());
             } catch (Exception ex) {

@@ -236,9 +236,12 @@ namespace Beldator.ViewModels
                 {
                     foreach (var item in ListReceitas)
                     {
-                        // Unlike the medicine branch there is no null check here, so every
-                        // prescription is expected to have a photo stream.
-                        item.FotoString = await FirebaseService.FirebaseStorageImage(item.FotoStream); // trasnforma a foto em imagem string
+                        // As in the medicine branch, a photo already uploaded by an earlier try has
+                        // no stream left and keeps its FotoString.
+                        if (item.FotoStream != null)
+                        {
+                            item.FotoString = await FirebaseService.FirebaseStorageImage(item.FotoStream); // trasnforma a foto em imagem string
+                        }
 
                         item.Foto = null;   // depois que salvar limpa para não interferir no orçamento 
                         item.FotoStream = null; // depois que salvar limpa para não interferir no orçamento

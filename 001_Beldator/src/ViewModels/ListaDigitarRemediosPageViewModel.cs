@@ -66,6 +66,11 @@ namespace Beldator.ViewModels
                 {
                     Remedios remedioSelecionado = obj as Remedios;
                     ListRemediosSelecionados.Remove(remedioSelecionado);
+                    if (ListRemediosSelecionados.Count == 0)
+                    {
+                        StackIsEnabled = false;
+                        StackColor = Color.LightGray;
+                    }
                     await _pageDialog.DisplayAlertAsync("Remédio removido", "", "OK");
                 });
             }

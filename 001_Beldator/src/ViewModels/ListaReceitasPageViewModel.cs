@@ -170,9 +170,8 @@ namespace Beldator.ViewModels
             // The camera opens while the view model is being built; the command is async void, so
             // construction does not wait for it.
             NovaReceitaCommand.Execute(null);
-            // GPS lookup runs on a worker thread; Endereco and the progress indicator are then set
-            // from there.
-            Task.Run(() =>
+            // GPS lookup starts on the main thread, which sets Endereco and the progress indicator.
+            Device.BeginInvokeOnMainThread(() =>
             BuscarLocalizacaoPorGps());
         }
         private async void BuscarLocalizacaoPorGps()

@@ -58,9 +58,8 @@ namespace Beldator.ViewModels
             // Called directly while the view model is being built; async void, so construction
             // does not wait for the camera.
             TirarFoto();
-            // GPS lookup runs on a worker thread; Endereco and the progress indicator are then set
-            // from there.
-            Task.Run(() =>
+            // GPS lookup starts on the main thread, which sets Endereco and the progress indicator.
+            Device.BeginInvokeOnMainThread(() =>
             BuscarLocalizacaoPorGps());
 
         }
