@@ -15,11 +15,11 @@ namespace Beldator.Droid
         {
             base.OnElementChanged(e);
 
-            // Control is null until a native view exists; this assignment replaces any other paint
-            // flags.
+            // Control is null until a native view exists; the underline is added to the paint flags
+            // already set.
             if (Control != null)
             {
-                Control.PaintFlags = PaintFlags.UnderlineText;
+                Control.PaintFlags |= PaintFlags.UnderlineText;
             }
         }
     }
