@@ -169,6 +169,7 @@ namespace Beldator.Tests
                 Frete = "5.00",
                 QuantidadeItems = 3,
                 DrogariaKey = "drogaria-paulista",
+                DataCriacao = new DateTime(2026, 12, 1, 10, 0, 0),
                 ListaRemedios = new[]
                 {
                     new { NomeRemedio = "Dipirona", Preco = "8.90", Quantidade = 2 },

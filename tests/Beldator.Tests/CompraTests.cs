@@ -1,3 +1,4 @@
+using System;
 using System.Linq;
 using Newtonsoft.Json.Linq;
 using Xunit;
@@ -95,6 +96,14 @@ namespace Beldator.Tests
             Assert.Contains("Campo obrigatório vazio", celular.Fazer("tap CONCLUIR PEDIDO"));
             celular.Fazer("answer OK");
             celular.Fazer("type Número = 20");
+
+            // Without a connection nothing is saved: the app says so and the user tries again.
+            celular.Fazer("network off");
+            tela = celular.Fazer("tap CONCLUIR PEDIDO");
+            Assert.StartsWith("== DadosPagamentoPage", tela);
+            Assert.Contains("Ocorreu um erro inesperado", tela);
+            Assert.DoesNotContain("-- progresso", celular.Fazer("answer Ok"));
+            celular.Fazer("network on");
             tela = celular.Fazer("tap CONCLUIR PEDIDO");
             Assert.StartsWith("== PedidoConcluidoPage", tela);
             Assert.Contains("Sua entrega será feita entre 30 a 40 min.", tela);
@@ -102,6 +111,7 @@ namespace Beldator.Tests
             var concluido = celular.Entradas("Concluidos/drogaria-paulista").Single();
             Assert.Equal("DINHEIRO", (string)concluido["TipoPagamento"]);
             Assert.Equal("Rua Augusta,20,casa", (string)concluido["EnderecoInformado"]["Logradouro"]);
+            Assert.Equal(new DateTime(2026, 12, 1, 10, 0, 0), (DateTime)concluido["DataCriacao"]);
             var clientes = celular.Entradas("Clientes/" + Celular.Jogador);
             Assert.Equal("20", (string)clientes.Single()["Numero"]);
             Assert.Empty(celular.Entradas("Pedidos/" + Celular.Jogador));

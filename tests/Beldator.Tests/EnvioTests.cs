@@ -73,8 +73,17 @@ namespace Beldator.Tests
             Assert.StartsWith("== AguardarOrcamentoPage", celular.Fazer("wait 6"));
 
             // The drugstore reads who asked from its request and answers under Pedidos/<player id>.
-            celular.Gravar(banco => Celular.Orcamento(banco, "-Orcamento1", "Farmácia Consolação",
-                (string)banco["OrcamentoSolicitado"]["farmacia-consolacao"].Values().Single()["PlayerID"]));
+            void Responder() => celular.Gravar(banco => Celular.Orcamento(banco, "-Orcamento1", "Farmácia Consolação",
+                (string)banco["OrcamentoSolicitado"]["farmacia-consolacao"].Values().Last()["PlayerID"]));
+
+            // A waiting page that was left waits no more.
+            celular.Fazer("back");
+            Responder();
+            Assert.StartsWith("== ConcluirOrcamentoPage", celular.Fazer("wait 6"));
+            celular.Fazer("tap CONCLUIR ORÇAMENTO");
+            Assert.StartsWith("== AguardarOrcamentoPage", celular.Fazer("answer Ver este orçamento"));
+
+            Responder();
             var tela = celular.Esperar("== ListaOrcamentosPage");
             Assert.StartsWith("== ListaOrcamentosPage", tela);
             Assert.Contains("#1 Farmácia Consolação", tela);

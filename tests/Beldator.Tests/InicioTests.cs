@@ -14,6 +14,8 @@ namespace Beldator.Tests
                 Assert.StartsWith("== FechadoPage", celular.Tela);
             using (var celular = new Celular(hora: 20, ajustes: "network off"))
                 Assert.StartsWith("== SemConexaoPage", celular.Tela);
+            using (var celular = new Celular(hora: 21, ajustes: "network off"))
+                Assert.StartsWith("== SemConexaoPage", celular.Tela);
             using (var celular = new Celular(hora: 20, ajustes: "location off"))
                 Assert.StartsWith("== LocalizacaoDesativadaPage", celular.Tela);
             using (var celular = new Celular(hora: 20))
