@@ -144,6 +144,19 @@ namespace Beldator.Tests
             return Esperar("Entrega: Avenida Paulista, 1578");
         }
 
+        /// <summary>
+        /// Taps with the network off and answers the alert, which leaves no progress over the
+        /// page; then the network is back. Answers the screen with the alert.
+        /// </summary>
+        public string TocarSemRede(string texto, string resposta)
+        {
+            Fazer("network off");
+            var tela = Fazer("tap " + texto);
+            Assert.DoesNotContain("-- progresso", Fazer("answer " + resposta));
+            Fazer("network on");
+            return tela;
+        }
+
         /// <summary>Plays a drugstore or a person: changes the database file while the app runs.</summary>
         public void Gravar(Action<JObject> mudanca)
         {

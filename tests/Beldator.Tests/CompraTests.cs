@@ -98,12 +98,9 @@ namespace Beldator.Tests
             celular.Fazer("type Número = 20");
 
             // Without a connection nothing is saved: the app says so and the user tries again.
-            celular.Fazer("network off");
-            tela = celular.Fazer("tap CONCLUIR PEDIDO");
+            tela = celular.TocarSemRede("CONCLUIR PEDIDO", "Ok");
             Assert.StartsWith("== DadosPagamentoPage", tela);
             Assert.Contains("Ocorreu um erro inesperado", tela);
-            Assert.DoesNotContain("-- progresso", celular.Fazer("answer Ok"));
-            celular.Fazer("network on");
             tela = celular.Fazer("tap CONCLUIR PEDIDO");
             Assert.StartsWith("== PedidoConcluidoPage", tela);
             Assert.Contains("Sua entrega será feita entre 30 a 40 min.", tela);

@@ -110,12 +110,9 @@ namespace Beldator.Tests
 
             celular.Fazer("tap TROCAR");
             celular.Fazer("type Digite aqui seu Cep = 99999999");
-            celular.Fazer("network off");
-            tela = celular.Fazer("tap CONFIRMAR");
+            tela = celular.TocarSemRede("CONFIRMAR", "OK");
             Assert.StartsWith("== InserirEnderecoPage", tela);
             Assert.Contains("Não foi possivel determinar seu endereco", tela);
-            Assert.DoesNotContain("-- progresso", celular.Fazer("answer OK"));
-            celular.Fazer("network on");
             Assert.Contains("Entrega: Rua da Consolação, 930", celular.Fazer("tap CONFIRMAR"));
 
             celular.Fazer("tap TROCAR");
