@@ -65,7 +65,7 @@ namespace Beldator.Host
         static void Responder(HttpListenerContext contexto)
         {
             // Without the device's network the request does not reach the service.
-            if (!Plugin.Connectivity.CrossConnectivity.Current.IsConnected)
+            if (!Dispositivo.ComRede)
             {
                 contexto.Response.Abort();
                 return;

@@ -30,10 +30,12 @@ namespace Beldator.Stubs
         /// <summary>A seed file of stubs/data, copied beside the assemblies.</summary>
         public static string Semente(string arquivo) => Path.Combine(AppContext.BaseDirectory, "data", arquivo);
 
+        public static bool ComRede => Plugin.Connectivity.CrossConnectivity.Current.IsConnected;
+
         /// <summary>A server call fails, as without a connection, while the network is off.</summary>
         public static void ExigirRede()
         {
-            if (!Plugin.Connectivity.CrossConnectivity.Current.IsConnected)
+            if (!ComRede)
                 throw new System.Net.Http.HttpRequestException("Sem conexão com a rede");
         }
 

@@ -76,7 +76,9 @@ namespace Prism.Navigation
         public async Task NavigateAsync(string name, NavigationParameters parameters = null, bool? useModalNavigation = null, bool animated = true)
         {
             parameters = parameters ?? new NavigationParameters();
-            var anterior = PaginaNoTopo() is NavigationPage navegacaoAnterior ? navegacaoAnterior.CurrentPage : PaginaNoTopo();
+            var anterior = PaginaNoTopo();
+            if (anterior is NavigationPage navegacaoAnterior)
+                anterior = navegacaoAnterior.CurrentPage;
             var paginas = name.Split(new[] { '/' }, StringSplitOptions.RemoveEmptyEntries).Select(CriarPagina).ToList();
             Avisar<INavigatingAware>(paginas.Last(), a => a.OnNavigatingTo(parameters));
 
