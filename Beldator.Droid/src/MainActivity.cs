@@ -93,11 +93,11 @@ namespace Beldator.Droid
                 {
                     Toast.MakeText(ApplicationContext, "Permissão de localização negada", ToastLength.Short).Show();
                 }
-                var permittionsToRequest = new string[] { Android.Manifest.Permission.AccessCoarseLocation, Android.Manifest.Permission.AccessFineLocation };
+                var permissionsToRequest = new string[] { Android.Manifest.Permission.AccessCoarseLocation, Android.Manifest.Permission.AccessFineLocation };
 
                 // Request code 0; the outcome arrives later in OnRequestPermissionsResult, not
                 // here.
-                RequestPermissions(permittionsToRequest, 0);
+                RequestPermissions(permissionsToRequest, 0);
 
                 return true;
             }

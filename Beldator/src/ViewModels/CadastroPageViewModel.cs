@@ -23,7 +23,7 @@ namespace Beldator.ViewModels
         private INavigationService _navigationService;
         private IPageDialogService _dialogService;
         private readonly IProgress _progress;
-        private string _telelefone;
+        private string _telefone;
 
         public ICommand CadastrarCommand { get; set; }
 
@@ -84,27 +84,27 @@ namespace Beldator.ViewModels
             {
                 // 9 digits become an area code plus 7 digits: "119876543" -> "(11)98765-43"...
                 // inserts at 0, 3 and 8 give "(11)9876-543" plus the hyphen position.
-                if (_telelefone?.Length == 9)
+                if (_telefone?.Length == 9)
                 {
-                    if (_telelefone?.Contains("(") == false)
-                        _telelefone = _telelefone.Insert(0, "(").Insert(3, ")").Insert(8, "-");
+                    if (_telefone?.Contains("(") == false)
+                        _telefone = _telefone.Insert(0, "(").Insert(3, ")").Insert(8, "-");
                 }
                 // 14 characters are stripped to 11 digits and reformatted with the hyphen after
                 // five digits: "11987654321" -> "(11)98765-4321".
-                if (_telelefone?.Length == 14)
+                if (_telefone?.Length == 14)
                 {
-                    _telelefone = _telelefone.Replace("(", "").Replace(")", "").Replace("-", "");
-                    _telelefone = _telelefone.Insert(0, "(").Insert(3, ")").Insert(9, "-");
+                    _telefone = _telefone.Replace("(", "").Replace(")", "").Replace("-", "");
+                    _telefone = _telefone.Insert(0, "(").Insert(3, ")").Insert(9, "-");
                 }
                 // Anything over 14 characters is cut to 14.
-                if (_telelefone?.Length > 14) _telelefone = _telelefone.Remove(14);
-                return _telelefone;
+                if (_telefone?.Length > 14) _telefone = _telefone.Remove(14);
+                return _telefone;
             }
             set
             {
-                if (value != _telelefone)
+                if (value != _telefone)
                 {
-                    _telelefone = value;
+                    _telefone = value;
                     RaisePropertyChanged(nameof(Telefone));
                 }
             }

@@ -119,7 +119,7 @@ namespace Beldator.ViewModels
                 RaisePropertyChanged(nameof(NomeRemedio));
             }
         }
-        public ICommand PreecherAutoCompleteCommand => new DelegateCommand(PreencherAutoCompleteRemedios);
+        public ICommand PreencherAutoCompleteCommand => new DelegateCommand(PreencherAutoCompleteRemedios);
         public string Endereco
         {
             get => endereco;

@@ -27,7 +27,7 @@ namespace Beldator.ViewModels
         /// Static, so the order flag survives when this view model is recreated and is shared by
         /// all instances.
         /// </summary>
-        private static bool _temPedio;
+        private static bool _temPedido;
 
         /// <summary>
         /// Each command getter builds a new DelegateCommand on every read; they hold no state, so
@@ -133,10 +133,10 @@ namespace Beldator.ViewModels
 
         public bool TemPedido
         {
-            get => _temPedio;
+            get => _temPedido;
             set
             {
-                _temPedio = value;
+                _temPedido = value;
                 RaisePropertyChanged(nameof(TemPedido));
             }
         }

@@ -42,12 +42,12 @@ namespace Beldator.ViewModels
         /// </summary>
         private async void Compartilhar()
         {
-            var v = new Plugin.Share.Abstractions.ShareMessage()
+            var mensagem = new Plugin.Share.Abstractions.ShareMessage()
             {
                 Text = "Baixe já o app beldator um ótimo app para comprar remedios ",
                 Url = "http://www.app-farmacia.example"
             };
-            await Plugin.Share.CrossShare.Current.Share(v);
+            await Plugin.Share.CrossShare.Current.Share(mensagem);
         }
 
         public void OnNavigatedFrom(NavigationParameters parameters)

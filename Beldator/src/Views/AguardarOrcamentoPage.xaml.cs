@@ -15,12 +15,12 @@ namespace Beldator.Views
         public AguardarOrcamentoPage()
         {
             InitializeComponent();
-            RotateApulheta();
+            RotateAmpulheta();
 
             Analytics.TrackEvent($"abriu a pagina: {nameof(AguardarOrcamentoPage)}");
         }
 
-        public void RotateApulheta()
+        public void RotateAmpulheta()
         {
             Cancellation = new CancellationTokenSource();
             var token = Cancellation.Token;

@@ -24,7 +24,7 @@ namespace Beldator.Views
         protected override void OnAppearing()
         {
             base.OnAppearing();
-            (BindingContext as ListaDigitarRemediosPageViewModel).PreecherAutoCompleteCommand.Execute(null);
+            (BindingContext as ListaDigitarRemediosPageViewModel).PreencherAutoCompleteCommand.Execute(null);
         }
 	}
 }
