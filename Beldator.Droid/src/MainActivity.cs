@@ -66,7 +66,7 @@ namespace Beldator.Droid
 
                 // Below API 23 permissions are granted at install time, so nothing is requested
                 // and false is returned.
-                if ((int)Build.VERSION.SdkInt < 23)
+                if (Build.VERSION.SdkInt < BuildVersionCodes.M)
                 {
                     return false;
                 }

@@ -29,8 +29,7 @@ namespace Beldator.Behaviors {
             }
 
             if (entry.Text?.Length > 10) {
-                string tell = entry.Text;
-                entry.Text = tell.Remove(entry.Text.Length - 1);
+                entry.Text = entry.Text.Remove(entry.Text.Length - 1);
             }
         }
     }

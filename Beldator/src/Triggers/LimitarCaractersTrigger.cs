@@ -11,14 +11,12 @@ namespace Beldator.Triggers
 
         protected override void Invoke(Entry sender)
         {
-            var entry = sender as Entry;
             // Throws if Text is null.
-            if (entry.Text.Length > MaxLenght)
+            if (sender.Text.Length > MaxLenght)
             {
-                var val = entry.Text;
                 // Only the last character is removed, so text pasted well over the limit stays too
                 // long until the trigger fires again.
-                entry.Text = val.Remove(sender.Text.Length - 1);
+                sender.Text = sender.Text.Remove(sender.Text.Length - 1);
             }
         }
     }

@@ -117,10 +117,9 @@ namespace Beldator.ViewModels
                 if (endereco.Results.Count > 0)
                 {
                     var firstElement = endereco.Results.FirstOrDefault();
-                    string[] str = new string[5];
                     // Keeps the text before the first '-' of the returned address; with no '-' the
                     // whole string is kept.
-                    str = firstElement.Logradouro.Split('-');
+                    string[] str = firstElement.Logradouro.Split('-');
 
                     Endereco = str.FirstOrDefault();
                     LocationUtil.Endereco = Endereco;
